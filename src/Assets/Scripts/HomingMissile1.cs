@@ -68,7 +68,7 @@ public class HomingMissile1 : MonoBehaviour
 		{
 			if(isMine)
 			{
-				Transform Target = MyFunctions.GetEnemyHitboxInRange(_Transform.position, 20, false, true);
+				Transform Target = MyFunctions.MyFunctions.GetEnemyHitboxInRange(_Transform.position, 20, false, true);
 				if(Target != null)
 				{
 					MainNetwork.MyPlayerPhotonView.RPC("HomingMissile_NewTarget", PhotonTargets.All, Target.GetComponent<HitBox>().Enemy.GetComponent<PhotonView>().viewID, gameObject.name);

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Music : MonoBehaviour
+{
+	public static string TrackOverride = string.Empty;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Portal_Boss : MonoBehaviour
+{
+	public static bool PlayerIsPorting;
+}

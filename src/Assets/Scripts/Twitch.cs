@@ -1,0 +1,7 @@
+using System.Collections;
+using UnityEngine;
+
+public class Twitch : MonoBehaviour
+{
+	public static Hashtable ViewerBitsDrones = new Hashtable();
+}

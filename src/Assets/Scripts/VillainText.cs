@@ -1,0 +1,14 @@
+namespace MyFunctions
+{
+	public class VillainText
+	{
+		public string Text;
+		public string Anim;
+
+		public VillainText(string _Text, string _Anim)
+		{
+			Text = _Text;
+			Anim = _Anim;
+		}
+	}
+}

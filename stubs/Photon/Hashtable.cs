@@ -1,0 +1,27 @@
+// Stand-in for Photon's ExitGames.Client.Photon.Hashtable: a Dictionary whose missing keys read as null.
+using System.Collections.Generic;
+
+namespace ExitGames.Client.Photon
+{
+	public class Hashtable : Dictionary<object, object>
+	{
+		public new object this[object key]
+		{
+			get
+			{
+				object value;
+				TryGetValue(key, out value);
+				return value;
+			}
+			set
+			{
+				base[key] = value;
+			}
+		}
+
+		public bool Contains (object key)
+		{
+			return ContainsKey(key);
+		}
+	}
+}
