@@ -274,6 +274,7 @@ public static class Program
 
 		ChatMsg Shown = null;
 		bool ZoneShown = false;
+		string Popup = string.Empty;
 		float DoneTime = -1;
 		while(Time.time < 200)
 		{
@@ -286,17 +287,17 @@ public static class Program
 					Console.WriteLine("Villain: " + Scene.Visible(Message.GetComponent<TextMesh>().text).Replace("\n", " "));
 				}
 			}
-			if(MainNetwork._ZoneUnlockMsg.activeSelf && !ZoneShown)
+			if(MainNetwork._ZoneUnlockMsg.activeSelf && MainNetwork._ZoneUnlockMsg.GetComponent<TextMesh>().text != string.Empty && !ZoneShown)
 			{
 				ZoneShown = true;
 				Console.WriteLine("Shown: " + MainNetwork._ZoneUnlockMsg.GetComponent<TextMesh>().text);
 			}
 			string Labels = Scene.Labels();
-			if(Labels != string.Empty && !Labels.Contains("/100"))
+			if(Labels != Popup && Labels != string.Empty)
 			{
 				Console.WriteLine("popup: " + Labels);
-				PlayerLoop.Run(10);
 			}
+			Popup = Labels;
 			if(DoneTime < 0 && (Villain == null || _Player._PlayerStats.Health <= 0))
 			{
 				DoneTime = Time.time;
@@ -317,7 +318,7 @@ public static class Program
 	{
 		Scene.New(1);
 		Scene.BuildMainNetwork();
-		Scene.BuildRoom(100, "Room");
+		Scene.BuildRoom(100, "Room").EnemyCount = 2;
 		Scene.BuildWall(new Vector3(21, 10, 100), new Vector3(2, 20, 10));
 		Copter _Copter = Scene.BuildCopter(new Vector3(15, 8, 100));
 		HidingDude _HidingDude = Scene.BuildHidingDude(new Vector3(19.5f, 5, 100));

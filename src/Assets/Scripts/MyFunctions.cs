@@ -6,7 +6,12 @@ namespace MyFunctions
 	{
 		public static string FormNumber(float Number)
 		{
-			return (Mathf.Round(Number * 10) / 10f).ToString("0.0");
+			float Rounded = Mathf.Round(Number * 10) / 10f;
+			if(Rounded == 0)
+			{
+				Rounded = 0;
+			}
+			return Rounded.ToString("0.0");
 		}
 
 		public static Transform GetEnemyHitboxInRange(Vector3 Pos, float Range, bool NeedsLineOfSight, bool OnlyActiveEnemies)
