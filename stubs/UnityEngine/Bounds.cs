@@ -32,15 +32,6 @@ namespace UnityEngine
 			return lo.x <= ohi.x && hi.x >= olo.x && lo.y <= ohi.y && hi.y >= olo.y && lo.z <= ohi.z && hi.z >= olo.z;
 		}
 
-		public void Encapsulate (Vector3 point)
-		{
-			Vector3 lo = min, hi = max;
-			lo = new Vector3(Math.Min(lo.x, point.x), Math.Min(lo.y, point.y), Math.Min(lo.z, point.z));
-			hi = new Vector3(Math.Max(hi.x, point.x), Math.Max(hi.y, point.y), Math.Max(hi.z, point.z));
-			m_Center = (lo + hi) * 0.5f;
-			m_Extents = (hi - lo) * 0.5f;
-		}
-
 		internal static Bounds Oriented (Vector3 center, Quaternion rotation, Vector3 halfExtents)
 		{
 			Vector3 ax = rotation * new Vector3(halfExtents.x, 0f, 0f), ay = rotation * new Vector3(0f, halfExtents.y, 0f), az = rotation * new Vector3(0f, 0f, halfExtents.z);

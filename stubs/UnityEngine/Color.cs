@@ -18,12 +18,8 @@ namespace UnityEngine
 		public Color (float r, float g, float b) : this(r, g, b, 1f) { }
 		public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
 		public static Color black { get { return new Color(0f, 0f, 0f, 1f); } }
-		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
-		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
-		public static Color yellow { get { return new Color(1f, 0.921568632f, 0.0156862754f, 1f); } }
 		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
 
 		public static Color Lerp (Color a, Color b, float t)
@@ -97,7 +93,6 @@ namespace UnityEngine
 	public static class ColorUtility
 	{
 		public static string ToHtmlStringRGB (Color color) { return Byte(color.r) + Byte(color.g) + Byte(color.b); }
-		public static string ToHtmlStringRGBA (Color color) { return Byte(color.r) + Byte(color.g) + Byte(color.b) + Byte(color.a); }
 		static string Byte (float f) { return ((int)Math.Round(Mathf.Clamp01(f) * 255f)).ToString("X2"); }
 	}
 }

@@ -69,8 +69,6 @@ namespace UnityEngine
 			playing = null;
 		}
 
-		public bool IsPlaying (string name) { return playing != null && playing.name == name; }
-
 		internal void Advance (float deltaTime)
 		{
 			if (playing != null)
@@ -112,27 +110,11 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float aspect { get { return (float)Screen.width / Screen.height; } }
 
-		public static Camera main
-		{
-			get
-			{
-				foreach (Component c in PlayerLoop.components)
-					if (c is Camera cam && !c.destroyed && cam.enabled && c.gameObject.activeInHierarchy)
-						return cam;
-				return null;
-			}
-		}
-
 		public Vector3 ScreenToWorldPoint (Vector3 position)
 		{
 			Vector3 p = transform.position;
 			return new Vector3(p.x + (position.x / Screen.width - 0.5f) * 2f * orthographicSize * aspect, p.y + (position.y / Screen.height - 0.5f) * 2f * orthographicSize, p.z + position.z);
 		}
 
-		public Vector3 WorldToScreenPoint (Vector3 position)
-		{
-			Vector3 p = transform.position;
-			return new Vector3(((position.x - p.x) / (2f * orthographicSize * aspect) + 0.5f) * Screen.width, ((position.y - p.y) / (2f * orthographicSize) + 0.5f) * Screen.height, position.z - p.z);
-		}
 	}
 }

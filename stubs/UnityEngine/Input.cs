@@ -19,11 +19,9 @@ namespace UnityEngine
 		static HashSet<KeyCode> current = new HashSet<KeyCode>();
 		static HashSet<KeyCode> previous = new HashSet<KeyCode>();
 		static HashSet<KeyCode> down = new HashSet<KeyCode>();
-		static HashSet<KeyCode> up = new HashSet<KeyCode>();
 
 		public static bool GetKey (KeyCode key) { return current.Contains(key); }
 		public static bool GetKeyDown (KeyCode key) { return down.Contains(key); }
-		public static bool GetKeyUp (KeyCode key) { return up.Contains(key); }
 		public static void Press (KeyCode key) { pressed.Add(key); }
 
 		public static void SetKey (KeyCode key, bool down)
@@ -43,8 +41,6 @@ namespace UnityEngine
 			down = new HashSet<KeyCode>(current);
 			down.ExceptWith(previous);
 			down.UnionWith(pressedNow);
-			up = new HashSet<KeyCode>(previous);
-			up.ExceptWith(current);
 		}
 
 		internal static void EndFrame ()
@@ -52,7 +48,6 @@ namespace UnityEngine
 			previous = current;
 			current = new HashSet<KeyCode>(held);
 			down.Clear();
-			up.Clear();
 		}
 
 		internal static void Clear ()
@@ -63,7 +58,6 @@ namespace UnityEngine
 			current.Clear();
 			previous.Clear();
 			down.Clear();
-			up.Clear();
 		}
 	}
 }

@@ -22,7 +22,6 @@ namespace UnityEngine
 
 		internal virtual string GetName () { return objectName; }
 		internal virtual void SetName (string value) { objectName = value; }
-		public int GetInstanceID () { return id; }
 
 		public static bool operator == (Object a, Object b)
 		{

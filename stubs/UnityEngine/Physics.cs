@@ -65,7 +65,6 @@ namespace UnityEngine
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
-		public bool isTrigger { get; set; }
 		public Bounds bounds { get { return WorldBounds(); } }
 		internal virtual Bounds WorldBounds () { return new Bounds(transform.position, Vector3.zero); }
 	}

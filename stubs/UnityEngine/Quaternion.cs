@@ -32,14 +32,6 @@ namespace UnityEngine
 
 		public static Quaternion Euler (Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
 
-		public static Quaternion AngleAxis (float angle, Vector3 axis)
-		{
-			axis = axis.normalized;
-			double h = angle * Math.PI / 360.0;
-			float s = (float)Math.Sin(h);
-			return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(h));
-		}
-
 		public Vector3 eulerAngles
 		{
 			get
@@ -95,8 +87,6 @@ namespace UnityEngine
 			float n = (float)Math.Sqrt(Dot(q, q));
 			return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
 		}
-
-		public static Quaternion Slerp (Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
 
 		static Quaternion SlerpUnclamped (Quaternion a, Quaternion b, float t)
 		{

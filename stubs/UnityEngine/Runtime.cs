@@ -62,14 +62,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Vector3 insideUnitSphere
-		{
-			get
-			{
-				double z = value * 2.0 - 1.0, angle = value * 2.0 * Math.PI, r = Math.Pow(value, 1.0 / 3.0), ring = Math.Sqrt(1.0 - z * z);
-				return new Vector3((float)(r * ring * Math.Cos(angle)), (float)(r * ring * Math.Sin(angle)), (float)(r * z));
-			}
-		}
 	}
 
 	public static class Debug
@@ -103,16 +95,8 @@ namespace UnityEngine
 		public static int GetInt (string key, int defaultValue = 0) { return values.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
 		public static float GetFloat (string key, float defaultValue = 0f) { return values.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
 
-		public static string GetString (string key, string defaultValue = "")
-		{
-			return values.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		}
-
 		public static void SetInt (string key, int value) { values[key] = value; }
 		public static void SetFloat (string key, float value) { values[key] = value; }
-		public static void SetString (string key, string value) { values[key] = value; }
-		public static bool HasKey (string key) { return values.ContainsKey(key); }
-		public static void DeleteKey (string key) { values.Remove(key); }
 		public static void DeleteAll () { values.Clear(); }
 		public static void Save () { }
 	}

@@ -51,8 +51,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent (Transform p) { SetParent(p, true); }
-
 		public void SetParent (Transform p, bool worldPositionStays)
 		{
 			for (Transform t = p; (object)t != null; t = t.parentTransform)

@@ -32,10 +32,8 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize () { this = normalized; }
 		public static float Distance (Vector2 a, Vector2 b) { return (a - b).magnitude; }
 		public static float Dot (Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
-		public static Vector2 Scale (Vector2 a, Vector2 b) { return new Vector2(a.x * b.x, a.y * b.y); }
 
 		public static Vector2 Lerp (Vector2 a, Vector2 b, float t)
 		{
@@ -48,11 +46,6 @@ namespace UnityEngine
 			Vector2 d = target - current;
 			float m = d.magnitude;
 			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector2 ClampMagnitude (Vector2 vector, float maxLength)
-		{
-			return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
 		}
 
 		public static float Angle (Vector2 from, Vector2 to)
@@ -107,12 +100,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void Normalize () { this = normalized; }
 		internal float this[int axis] { get { return axis == 0 ? x : axis == 1 ? y : z; } }
 		public static float Distance (Vector3 a, Vector3 b) { return (a - b).magnitude; }
 		public static float Dot (Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 		public static Vector3 Scale (Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-		public static Vector3 Cross (Vector3 a, Vector3 b) { return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x); }
 
 		public static Vector3 Lerp (Vector3 a, Vector3 b, float t)
 		{
@@ -125,11 +116,6 @@ namespace UnityEngine
 			Vector3 d = target - current;
 			float m = d.magnitude;
 			return m <= maxDistanceDelta || m == 0f ? target : current + d / m * maxDistanceDelta;
-		}
-
-		public static Vector3 ClampMagnitude (Vector3 vector, float maxLength)
-		{
-			return vector.sqrMagnitude > maxLength * maxLength ? vector.normalized * maxLength : vector;
 		}
 
 		public static float Angle (Vector3 from, Vector3 to)

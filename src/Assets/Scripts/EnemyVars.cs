@@ -28,62 +28,35 @@ public class EnemyVars : MonoBehaviour
 	{
 		_Transform = transform;
 
-		if(_Renderer != null && _Renderer.Length > 0 && _Renderer[0] != null)
-		{
-			_Renderer_DefaultColor = _Renderer[0].material.color;
-		}
+		_Renderer_DefaultColor = _Renderer[0].material.color;
 
 		_LevelSettings = (LevelSettings)LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(_Transform.position.z / 100) * 100];
 	}
 
 	void Update ()
 	{
-		if(_LevelSettings == null)
-		{
-			_LevelSettings = (LevelSettings)LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(_Transform.position.z / 100) * 100];
-		}
-
 		IsActive = false;
 		FocusedPlayer = null;
 		float NearestDistance = float.MaxValue;
 
-		if(_LevelSettings != null && MainNetwork.PlayersComponents != null)
+		foreach(MyFunctions.PlayerComponents _Player in MainNetwork.PlayersComponents)
 		{
-			foreach(MyFunctions.PlayerComponents _Player in MainNetwork.PlayersComponents)
+			if(_Player._Player.Current_LevelSettings == _LevelSettings)
 			{
-				if(_Player == null || _Player._Transform == null || _Player._Player == null)
-				{
-					continue;
-				}
+				IsActive = true;
 
-				if(_Player._Player.Current_LevelSettings == _LevelSettings)
+				float Distance = Vector2.Distance(_Player._Transform.position, _Transform.position);
+				if(Distance < NearestDistance)
 				{
-					IsActive = true;
-
-					float Distance = Vector2.Distance(_Player._Transform.position, _Transform.position);
-					if(Distance < NearestDistance)
-					{
-						NearestDistance = Distance;
-						FocusedPlayer = _Player._Transform;
-					}
+					NearestDistance = Distance;
+					FocusedPlayer = _Player._Transform;
 				}
 			}
 		}
 
-		for(int i = 0; i < HitBox_List.Count; i++)
+		foreach(Transform _HitBox in HitBox_List)
 		{
-			if(HitBox_List[i] == null)
-			{
-				HitBox_List.RemoveAt(i);
-				i--;
-				continue;
-			}
-
-			Collider _Collider = HitBox_List[i].GetComponent<Collider>();
-			if(_Collider != null)
-			{
-				_Collider.enabled = IsActive;
-			}
+			_HitBox.GetComponent<Collider>().enabled = IsActive;
 		}
 
 		if(HitEffectTimer > 0)
@@ -107,14 +80,7 @@ public class EnemyVars : MonoBehaviour
 
 			ChallengesManager.SetKill1000Challenge();
 
-			if(_LevelSettings == null)
-			{
-				_LevelSettings = (LevelSettings)LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(transform.position.z / 100) * 100];
-			}
-			if(_LevelSettings != null)
-			{
-				_LevelSettings.EnemyCount = _LevelSettings.EnemyCount - 1;
-			}
+			_LevelSettings.EnemyCount = _LevelSettings.EnemyCount - 1;
 
 			PhotonNetwork.Destroy(gameObject);
 		}
@@ -129,17 +95,9 @@ public class EnemyVars : MonoBehaviour
 
 	void SetRendererColor(Color _Color)
 	{
-		if(_Renderer == null)
-		{
-			return;
-		}
-
 		foreach(Renderer _Rend in _Renderer)
 		{
-			if(_Rend != null)
-			{
-				_Rend.material.color = _Color;
-			}
+			_Rend.material.color = _Color;
 		}
 	}
 }

@@ -42,11 +42,6 @@ public class GlitchPlane : MonoBehaviour
 	{
 		JumpTimer = Random.Range(0.05f, 0.15f);
 
-		if(Target == null)
-		{
-			return;
-		}
-
 		Vector2 Offset = Random.insideUnitCircle * JitterRange;
 		_Transform.position = Target.position + new Vector3(Offset.x, Offset.y, 0);
 

@@ -42,11 +42,8 @@ public class Missile_Explosion : MonoBehaviour
 
 	void SetColor()
 	{
-		if(_Renderer != null)
-		{
-			Color _FadeColor = _Color;
-			_FadeColor.a = Mathf.Lerp(_Color.a, 0, Val);
-			_Renderer.material.color = _FadeColor;
-		}
+		Color _FadeColor = _Color;
+		_FadeColor.a = Mathf.Lerp(_Color.a, 0, Val);
+		_Renderer.material.color = _FadeColor;
 	}
 }

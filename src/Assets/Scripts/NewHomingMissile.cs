@@ -27,7 +27,7 @@ public class NewHomingMissile : MonoBehaviour
 			return;
 		}
 
-		if(Target == null || Target.GetComponent<Collider>() == null || !Target.GetComponent<Collider>().enabled)
+		if(Target == null || !Target.GetComponent<Collider>().enabled)
 		{
 			Target = MyFunctions.MyFunctions.GetEnemyHitboxInRange(_Transform.position, 20, false, true);
 		}
@@ -42,16 +42,9 @@ public class NewHomingMissile : MonoBehaviour
 
 		if(Target != null && Vector2.Distance(_Transform.position, Target.position) < 1)
 		{
-			HitBox _HitBox = Target.GetComponent<HitBox>();
-			if(_HitBox != null && _HitBox.Enemy != null)
-			{
-				EnemyVars _EnemyVars = _HitBox.Enemy.GetComponent<EnemyVars>();
-				if(_EnemyVars != null)
-				{
-					_EnemyVars.DealDamage(1);
-					_EnemyVars.DoHitEffect();
-				}
-			}
+			EnemyVars _EnemyVars = Target.GetComponent<HitBox>().Enemy.GetComponent<EnemyVars>();
+			_EnemyVars.DealDamage(1);
+			_EnemyVars.DoHitEffect();
 
 			IsDone = true;
 			Destroy(gameObject);

@@ -29,10 +29,7 @@ public class NewProjectile : MonoBehaviour
 		_Transform = transform;
 
 		_Renderer = GetComponent<Renderer>();
-		if(_Renderer != null)
-		{
-			_Renderer.material.color = _Color;
-		}
+		_Renderer.material.color = _Color;
 
 		CurrentSize = 0;
 		_Transform.localScale = Vector3.zero;
@@ -57,22 +54,14 @@ public class NewProjectile : MonoBehaviour
 
 		_Transform.Rotate(0, 0, RotateSpeed * Time.deltaTime);
 
-		if(MainNetwork.PlayersComponents != null)
+		foreach(MyFunctions.PlayerComponents _Player in MainNetwork.PlayersComponents)
 		{
-			foreach(MyFunctions.PlayerComponents _Player in MainNetwork.PlayersComponents)
+			if(_Player._PhotonView.isMine && Vector2.Distance(_Transform.position, _Player._Transform.position) < CurrentSize * 0.5f + 0.5f)
 			{
-				if(_Player == null || _Player._Transform == null || _Player._PhotonView == null || _Player._Player == null)
-				{
-					continue;
-				}
+				_Player._Player.TakeDmg();
 
-				if(_Player._PhotonView.isMine && Vector2.Distance(_Transform.position, _Player._Transform.position) < CurrentSize * 0.5f + 0.5f)
-				{
-					_Player._Player.TakeDmg();
-
-					End();
-					return;
-				}
+				End();
+				return;
 			}
 		}
 

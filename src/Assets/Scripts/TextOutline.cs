@@ -38,6 +38,7 @@ public class TextOutline : MonoBehaviour
 			ObjTransform.localScale = Vector3.one;
 			ObjTransform.localPosition = Quaternion.Euler(0, 0, 360f * i / PassesCount) * Vector3.right * Size + Vector3.forward * 0.01f;
 
+			Obj.AddComponent<MeshRenderer>().sharedMaterial = _TextRenderer.sharedMaterial;
 			TextMesh ObjTextMesh = Obj.AddComponent<TextMesh>();
 			ObjTextMesh.font = _TextMesh.font;
 			ObjTextMesh.fontSize = _TextMesh.fontSize;
@@ -47,27 +48,12 @@ public class TextOutline : MonoBehaviour
 			ObjTextMesh.color = Color.black;
 			ObjTextMesh.text = string.Empty;
 
-			Renderer ObjRenderer = Obj.GetComponent<Renderer>();
-			if(ObjRenderer == null)
-			{
-				ObjRenderer = Obj.AddComponent<MeshRenderer>();
-			}
-			if(_TextRenderer != null)
-			{
-				ObjRenderer.sharedMaterial = _TextRenderer.sharedMaterial;
-			}
-
 			Outlines.Add(ObjTextMesh);
 		}
 	}
 
 	void LateUpdate ()
 	{
-		if(_TextMesh == null)
-		{
-			return;
-		}
-
 		string Text = _TextMesh.text;
 		if(Text == LastText)
 		{
@@ -75,16 +61,13 @@ public class TextOutline : MonoBehaviour
 		}
 		LastText = Text;
 
-		string OutlineText = Text == null ? string.Empty : ColorTag.Replace(Text, "<color=#000000>");
+		string OutlineText = ColorTag.Replace(Text, "<color=#000000>");
 
 		foreach(TextMesh _Outline in Outlines)
 		{
-			if(_Outline != null)
-			{
-				_Outline.fontSize = _TextMesh.fontSize;
-				_Outline.characterSize = _TextMesh.characterSize;
-				_Outline.text = OutlineText;
-			}
+			_Outline.fontSize = _TextMesh.fontSize;
+			_Outline.characterSize = _TextMesh.characterSize;
+			_Outline.text = OutlineText;
 		}
 	}
 }
