@@ -183,15 +183,7 @@ namespace UnityEngine
 		public bool enabled
 		{
 			get { return isEnabled; }
-			set
-			{
-				if (isEnabled != value)
-				{
-					isEnabled = value;
-					if (this is MonoBehaviour mb)
-						PlayerLoop.EnabledChanged(mb);
-				}
-			}
+			set { isEnabled = value; }
 		}
 	}
 

@@ -141,15 +141,7 @@ namespace UnityEngine
 			{
 				mb.awoken = true;
 				Call(mb, "Awake");
-				if (Running(mb))
-					Call(mb, "OnEnable");
 			}
-		}
-
-		internal static void EnabledChanged (MonoBehaviour mb)
-		{
-			if (mb.awoken && !mb.destroyed && mb.gameObject.activeInHierarchy)
-				Call(mb, mb.isEnabled ? "OnEnable" : "OnDisable");
 		}
 
 		internal static List<KeyValuePair<GameObject, bool>> ActiveStates (GameObject root)
@@ -170,19 +162,11 @@ namespace UnityEngine
 		{
 			foreach (KeyValuePair<GameObject, bool> state in before)
 			{
-				bool now = state.Key.activeInHierarchy;
-				if (now == state.Value)
+				if (state.Value || !state.Key.activeInHierarchy)
 					continue;
 				foreach (Component c in state.Key.components.ToArray())
-				{
 					if (c is MonoBehaviour mb && !mb.destroyed)
-					{
-						if (now && !mb.awoken)
-							Wake(mb);
-						else if (mb.awoken && mb.isEnabled)
-							Call(mb, now ? "OnEnable" : "OnDisable");
-					}
-				}
+						Wake(mb);
 			}
 		}
 
@@ -307,11 +291,7 @@ namespace UnityEngine
 			else if (obj is Component c)
 			{
 				if (c is MonoBehaviour mb && mb.awoken)
-				{
-					if (Running(mb))
-						Call(mb, "OnDisable");
 					Call(mb, "OnDestroy");
-				}
 				c.gameObject.components.Remove(c);
 				c.destroyed = true;
 			}
@@ -324,11 +304,7 @@ namespace UnityEngine
 			foreach (Component c in g.components.ToArray())
 			{
 				if (c is MonoBehaviour mb && mb.awoken && !mb.destroyed)
-				{
-					if (Running(mb))
-						Call(mb, "OnDisable");
 					Call(mb, "OnDestroy");
-				}
 			}
 			foreach (Transform child in g.transform.children.ToArray())
 				if (ReferenceEquals(child.parentTransform, g.transform) && !child.gameObject.destroyed)
