@@ -146,7 +146,7 @@ public class MainNetwork : MonoBehaviour
 		{
 			InstantiationData.Add(Data);
 		}
-		SpawnItem(PlayerID, InstantiationData.ToArray());
+		SpawnItem(PlayerID, Vector3.right * 6, InstantiationData.ToArray());
 	}
 
 	[PunRPC]
@@ -154,18 +154,18 @@ public class MainNetwork : MonoBehaviour
 	{
 		for(int i = 0; i < Count; i++)
 		{
-			SpawnItem(PlayerID, new object[] { "ItemID:" + ItemList.ItemNameToID(Icon).ToString(), "OnlyForPlayerID:" + PlayerID.ToString() });
+			SpawnItem(PlayerID, Vector3.up * 3, new object[] { "ItemID:" + ItemList.ItemNameToID(Icon).ToString(), "OnlyForPlayerID:" + PlayerID.ToString() });
 		}
 	}
 
-	void SpawnItem(int PlayerID, object[] InstantiationData)
+	void SpawnItem(int PlayerID, Vector3 Offset, object[] InstantiationData)
 	{
 		if(!PhotonNetwork.isMasterClient || PhotonView.Find(PlayerID) == null)
 		{
 			return;
 		}
 
-		Vector3 Pos = PhotonView.Find(PlayerID).transform.position + Vector3.up * 3;
+		Vector3 Pos = PhotonView.Find(PlayerID).transform.position + Offset;
 		PhotonNetwork.Instantiate("ItemNew", Pos, Quaternion.identity, 0, InstantiationData);
 	}
 

@@ -1,0 +1,27 @@
+using UnityEngine;
+using Xunit;
+
+public class ClusterBombRuleTests : GameTest
+{
+	[Fact]
+	public void BombOnAnEnemyWaitsHalfASecond()
+	{
+		NewScene(1);
+		Scene.BuildMainNetwork();
+		Scene.BuildRoom(100, "Room").EnemyCount = 1;
+		Player _Player = Scene.BuildPlayer(new Vector3(-30, 8, 100));
+		Copter _Copter = Scene.BuildCopter(new Vector3(0, 8, 100));
+		PlayerLoop.Run(0.1f);
+
+		ClusterBomb Bomb = Scene.BuildClusterBomb("ClusterBomb_1", _Copter.transform.position, _Player.GetComponent<PhotonView>().viewID, 4);
+		Bomb.Speed = 0;
+		Bomb.Gravity = 8.25f;
+		float Start = Time.time;
+		while(Bomb != null && Time.time - Start < 2)
+		{
+			PlayerLoop.Step();
+		}
+		Assert.InRange(Time.time - Start, 0.5f, 0.55f);
+		Assert.Equal(6, _Copter.GetComponent<EnemyVars>().HP);
+	}
+}
