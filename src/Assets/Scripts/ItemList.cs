@@ -104,29 +104,12 @@ public class ItemList
 		string Text = "<size=" + Mathf.RoundToInt (40 * Size) + ">" + Name + "</size>";
 		string LineStart = "\n<size=" + Mathf.RoundToInt (25 * Size) + ">";
 
-		if (Item.ContainsKey ("Damage"))
+		foreach (string Stat in new string[] { "Damage", "Speed" })
 		{
-			float Damage = (float)Item ["Damage"];
-			if (Damage >= 0)
+			if (Item.ContainsKey (Stat))
 			{
-				Text = Text + LineStart + "<color=" + Plus + ">+" + Damage + " Damage</color></size>";
-			}
-			else
-			{
-				Text = Text + LineStart + "<color=" + Minus + ">" + Damage + " Damage</color></size>";
-			}
-		}
-
-		if (Item.ContainsKey ("Speed"))
-		{
-			float Speed = (float)Item ["Speed"];
-			if (Speed >= 0)
-			{
-				Text = Text + LineStart + "<color=" + Plus + ">+" + Speed + " Speed</color></size>";
-			}
-			else
-			{
-				Text = Text + LineStart + "<color=" + Minus + ">" + Speed + " Speed</color></size>";
+				float Value = (float)Item [Stat];
+				Text = Text + LineStart + "<color=" + (Value >= 0 ? Plus + ">+" : Minus + ">") + Value + " " + Stat + "</color></size>";
 			}
 		}
 
@@ -170,11 +153,6 @@ public class ItemList
 
 	public static void SetCorruptItems ()
 	{
-		if (PhotonNetwork.room == null)
-		{
-			return;
-		}
-
 		foreach (Dictionary<string, object> Item in Items)
 		{
 			string Icon = (string)Item ["Icon"];
