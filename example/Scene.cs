@@ -73,11 +73,6 @@ public static class Scene
 		return Obj;
 	}
 
-	public static T Add<T>(GameObject Obj) where T : Component
-	{
-		return Obj.AddComponent<T>();
-	}
-
 	static TextMesh AddText(GameObject Obj)
 	{
 		Obj.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("GUI/Text Shader"));
