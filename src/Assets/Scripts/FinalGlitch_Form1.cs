@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class FinalGlitch_Form1 : MonoBehaviour
 {
-	PhotonView _PhotonView;
-
 	Transform _Transform;
 
 	public int State;
@@ -17,8 +15,6 @@ public class FinalGlitch_Form1 : MonoBehaviour
 
 	void Start ()
 	{
-		_PhotonView = GetComponent<PhotonView>();
-
 		_Transform = transform;
 
 		StartScale = _Transform.localScale;

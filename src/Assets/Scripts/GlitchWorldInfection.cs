@@ -2,8 +2,6 @@ using UnityEngine;
 
 public class GlitchWorldInfection : MonoBehaviour
 {
-	PhotonView _PhotonView;
-
 	Transform _Transform;
 
 	public int State;
@@ -16,8 +14,6 @@ public class GlitchWorldInfection : MonoBehaviour
 
 	void Start ()
 	{
-		_PhotonView = GetComponent<PhotonView>();
-
 		_Transform = transform;
 
 		StartScale = _Transform.localScale;
