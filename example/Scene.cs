@@ -98,28 +98,11 @@ public static class Scene
 		ChatMsg.AddComponent<TextOutline>();
 		Resources.Register("ChatMsg", ChatMsg);
 
-		GameObject Projectile = Prefab("NewProjectile");
-		AddQuad(Projectile);
-		Projectile.AddComponent<NewProjectile>();
-		Resources.Register("NewProjectile", Projectile);
-
-		GameObject Explosion = Prefab("Missile_Explosion");
-		AddQuad(Explosion);
-		Explosion.AddComponent<Missile_Explosion>();
-		Resources.Register("Missile_Explosion", Explosion);
-
-		GameObject Drone = Prefab("TwitchBitsDrone");
-		AddQuad(Drone);
-		Drone.AddComponent<TwitchBitsDrone>();
-		Resources.Register("TwitchBitsDrone", Drone);
-
-		foreach(string Name in new string[] { "VillainPortalGlitchPlane", "VillainGlitchPlane1" })
-		{
-			GameObject Plane = Prefab(Name);
-			AddQuad(Plane);
-			Plane.AddComponent<GlitchPlane>();
-			Resources.Register(Name, Plane);
-		}
+		QuadPrefab<NewProjectile>("NewProjectile");
+		QuadPrefab<Missile_Explosion>("Missile_Explosion");
+		QuadPrefab<TwitchBitsDrone>("TwitchBitsDrone");
+		QuadPrefab<GlitchPlane>("VillainPortalGlitchPlane");
+		QuadPrefab<GlitchPlane>("VillainGlitchPlane1");
 
 		GameObject Infected = Prefab("VillainGetsInfectedParticles");
 		Infected.AddComponent<ParticleSystem>();
@@ -133,6 +116,14 @@ public static class Scene
 		}
 
 		Resources.Register("ItemNew", ItemPrefab());
+	}
+
+	static void QuadPrefab<T>(string Name) where T : Component
+	{
+		GameObject Obj = Prefab(Name);
+		AddQuad(Obj);
+		Obj.AddComponent<T>();
+		Resources.Register(Name, Obj);
 	}
 
 	static GameObject ItemPrefab()
