@@ -17,7 +17,6 @@ public static class Scene
 		LevelMaster.LevelObjects.Clear();
 		LevelMaster.LocalLevelObjects.Clear();
 		LevelMaster._LevelSettings_Hash.Clear();
-		LevelMaster.WinStreak = 0;
 		MainNetwork.PlayersComponents.Clear();
 		MainNetwork.MyPlayer = null;
 		MainNetwork.MyPlayerScript = null;

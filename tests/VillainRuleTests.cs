@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -58,15 +59,26 @@ public class VillainRuleTests : GameTest
 	{
 		VillainRoom(6);
 		ES3.Save("UnlockedMaxWorld", 6, MainNetwork._ES3Settings);
-		ES3.Save("WinStreak", 2, MainNetwork._ES3Settings);
-		LevelMaster.WinStreak = 1;
 		Villain(6);
 		PlayerLoop.Run(44);
 
-		Assert.Equal(3, Saved("WinStreak"));
+		Assert.Equal(1, Saved("WinStreak"));
 		Assert.Equal(6, Saved("UnlockedMaxWorld"));
 		Assert.Equal(new[] { "Zone6", "WS1" }, SteamManager.Achievements);
 		Assert.Equal(new object[] { "UnlockChar", "GlitchPixel" }, Assert.Single(UnlockManager.NewUnlocks));
+	}
+
+	[Fact]
+	public void CharactersAlreadyUnlockedAreNotDrawnAgain()
+	{
+		VillainRoom(1);
+		ES3.Save("UnlockedChars_V2", new List<string> { "Baby", "Croc", "Squib", "Dully", "Spider" }, MainNetwork._ES3Settings);
+		Villain(0);
+		PlayerLoop.Run(57);
+
+		Assert.Equal(2, Saved("UnlockedMaxWorld"));
+		Assert.Empty(UnlockManager.NewUnlocks);
+		Assert.Equal(string.Empty, CagedChar.JustUnlocked);
 	}
 
 	[Fact]

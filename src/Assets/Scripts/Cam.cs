@@ -38,6 +38,7 @@ public class Cam : MonoBehaviour
 		{
 			_MyRgbSplit.Rnd_amount = Mathf.Max(_MyRgbSplit.Rnd_amount, Mathf.Clamp(CameraGlitchTimer, 0, 1.5f));
 			CameraGlitchTimer = Mathf.Max(0, CameraGlitchTimer - Time.deltaTime);
+			_MyRgbSplit.Rnd_amount = CameraGlitchTimer > 0 ? _MyRgbSplit.Rnd_amount : 0;
 		}
 	}
 }
