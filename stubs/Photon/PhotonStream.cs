@@ -19,16 +19,6 @@ public class PhotonStream
 		get { return write; }
 	}
 
-	public bool isReading
-	{
-		get { return !write; }
-	}
-
-	public int Count
-	{
-		get { return data.Count; }
-	}
-
 	public void SendNext (object obj)
 	{
 		if (!write)

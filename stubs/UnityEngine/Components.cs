@@ -17,7 +17,6 @@ namespace UnityEngine
 		public string name { get; set; }
 		public float speed { get; set; } = 1f;
 		public float time { get; set; }
-		public float weight { get; set; }
 		public float length { get { return 1f; } }
 		public float normalizedTime { get { return time / length; } set { time = value * length; } }
 	}
@@ -51,7 +50,6 @@ namespace UnityEngine
 			{
 				Stop();
 				playing = s;
-				s.weight = 1f;
 			}
 			return true;
 		}
@@ -64,7 +62,6 @@ namespace UnityEngine
 			foreach (AnimationState s in states)
 			{
 				s.time = 0f;
-				s.weight = 0f;
 			}
 			playing = null;
 		}
@@ -84,7 +81,6 @@ namespace UnityEngine
 				AnimationState c = copy[s.name];
 				c.speed = s.speed;
 				c.time = s.time;
-				c.weight = s.weight;
 				if (s == playing)
 					copy.playing = c;
 			}
@@ -96,7 +92,6 @@ namespace UnityEngine
 	{
 		public float pitch { get; set; } = 1f;
 		public float volume { get; set; } = 1f;
-		public bool loop { get; set; }
 		public bool isPlaying { get; private set; }
 		public void Play () { isPlaying = true; }
 		public void PlayDelayed (float delay) { isPlaying = true; }

@@ -170,7 +170,6 @@ namespace UnityEngine
 
 		public T GetComponent<T> () { return owner.GetComponent<T>(); }
 		public Component GetComponent (Type type) { return owner.GetComponent(type); }
-		public T[] GetComponents<T> () { return owner.GetComponents<T>(); }
 		public T GetComponentInChildren<T> () { return owner.GetComponentInChildren<T>(); }
 		public void SendMessage (string methodName) { owner.SendMessage(methodName); }
 		public void SendMessage (string methodName, object value) { owner.SendMessage(methodName, value); }

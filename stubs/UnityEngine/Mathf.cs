@@ -9,13 +9,9 @@ namespace UnityEngine
 		public const float Infinity = float.PositiveInfinity;
 		public const float Deg2Rad = PI * 2f / 360f;
 		public const float Rad2Deg = 1f / Deg2Rad;
-		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Abs (float f) { return Math.Abs(f); }
 		public static int Abs (int value) { return Math.Abs(value); }
-		public static float Sqrt (float f) { return (float)Math.Sqrt(f); }
-		public static float Sin (float f) { return (float)Math.Sin(f); }
-		public static float Cos (float f) { return (float)Math.Cos(f); }
 		public static float Atan2 (float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sign (float f) { return f >= 0f ? 1f : -1f; }
 		public static float Round (float f) { return (float)Math.Round(f); }

@@ -47,11 +47,6 @@ namespace UnityEngine
 		public static Object Instantiate (Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
 		public static Object Instantiate (Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
 
-		public static T Instantiate<T> (T original) where T : Object
-		{
-			return (T)Clone(original, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static T Instantiate<T> (T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Clone(original, true, position, rotation);

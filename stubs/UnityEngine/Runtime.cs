@@ -98,6 +98,5 @@ namespace UnityEngine
 		public static void SetInt (string key, int value) { values[key] = value; }
 		public static void SetFloat (string key, float value) { values[key] = value; }
 		public static void DeleteAll () { values.Clear(); }
-		public static void Save () { }
 	}
 }
