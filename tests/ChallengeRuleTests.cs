@@ -63,6 +63,11 @@ public class ChallengeRuleTests : GameTest
 		Assert.Empty(Done());
 
 		Room.RoomTimer = 18.9f;
+		Room.StartTimeSet = false;
+		PlayerLoop.Step();
+		Assert.Empty(Done());
+
+		Room.StartTimeSet = true;
 		Room.EndTimeSet = false;
 		PlayerLoop.Step();
 		Assert.Empty(Done());

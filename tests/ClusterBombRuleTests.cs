@@ -24,4 +24,23 @@ public class ClusterBombRuleTests : GameTest
 		Assert.InRange(Time.time - Start, 0.5f, 0.55f);
 		Assert.Equal(6, _Copter.GetComponent<EnemyVars>().HP);
 	}
+
+	[Fact]
+	public void BombLandingOnTheGroundExplodesThere()
+	{
+		NewScene(1);
+		Scene.BuildMainNetwork();
+		Scene.BuildRoom(100, "Room");
+		Player _Player = Scene.BuildPlayer(new Vector3(-30, 1, 100));
+		ClusterBomb Bomb = Scene.BuildClusterBomb("ClusterBomb_1", new Vector3(0, 5, 100), _Player.GetComponent<PhotonView>().viewID, 4);
+		Missile_Explosion[] Explosions = new Missile_Explosion[0];
+		for(int Frame = 0; Frame < 120 && Explosions.Length == 0; Frame++)
+		{
+			PlayerLoop.Step();
+			Explosions = Scene.Find<Missile_Explosion>();
+		}
+
+		Assert.True(Bomb == null);
+		Assert.InRange(Assert.Single(Explosions).transform.position.y, -0.5f, 0.5f);
+	}
 }

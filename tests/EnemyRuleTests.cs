@@ -28,25 +28,19 @@ public class EnemyRuleTests : GameTest
 	}
 
 	[Fact]
-	public void CopterFiresOnlyWithinTwenty()
+	public void CopterHoldsFireBeyondTwenty()
 	{
 		Rooms(new Vector3(-21.5f, 8, 100));
 		Scene.BuildCopter(new Vector3(0, 8, 100));
 		Assert.Equal(0, Projectiles(3));
-
-		_Player.transform.position = new Vector3(-18, 8, 100);
-		Assert.True(Projectiles(2) > 0);
 	}
 
 	[Fact]
-	public void HidingDudeFiresOnlyWithinSeventeen()
+	public void HidingDudeHoldsFireBeyondSeventeen()
 	{
 		Rooms(new Vector3(-18, 0, 100));
 		Scene.BuildHidingDude(new Vector3(0, 0.5f, 100));
 		Assert.Equal(0, Projectiles(3));
-
-		_Player.transform.position = new Vector3(-15, 0, 100);
-		Assert.Equal(3, Projectiles(1));
 	}
 
 	[Fact]

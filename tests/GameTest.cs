@@ -21,6 +21,7 @@ public abstract class GameTest : IDisposable
 	protected void NewScene(int LevelIndex)
 	{
 		Scene.New(LevelIndex, SaveFolder);
+		ItemList.SetCorruptItems();
 	}
 
 	public void Dispose()

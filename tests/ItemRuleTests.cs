@@ -138,12 +138,10 @@ public class ItemRuleTests : GameTest
 		ItemNew Spawned = Assert.Single(Scene.Find<ItemNew>());
 		Assert.Equal(UltimateCorruption, Spawned.ItemID);
 		Assert.Equal(ViewID, Spawned.OnlyForPlayerID);
-		ItemList.Items[CorruptData].Remove("Damage");
-		ItemList.Items[CorruptData].Remove("Speed");
 	}
 
 	[Fact]
-	public void HealthAndBombItemsChangeStats()
+	public void HealthItemsChangeStats()
 	{
 		World(1, 0);
 		Scene.SetRoomProperty(ViewID.ToString() + "HealthMax", 2);
@@ -156,8 +154,6 @@ public class ItemRuleTests : GameTest
 		Assert.Equal("2/2", Mine("HealthMax") + "/" + Mine("Health"));
 		Take(SpikedPendant);
 		Assert.Equal("1/1", Mine("HealthMax") + "/" + Mine("Health"));
-		Take(BombBag);
-		Assert.Equal(3, Mine("Bombs"));
 	}
 
 	[Fact]

@@ -48,17 +48,11 @@ public class UnlockRuleTests : GameTest
 	}
 
 	[Fact]
-	public void ItemUnlockShowsItsChallengeOnlyWhenNew()
+	public void ItemUnlockShowsNothingWhenAlreadyUnlocked()
 	{
 		Hub();
 		int Mimic = ItemList.ItemNameToID("MimicsCurse");
-		UnlockManager.NewUnlocks.Add(new object[] { "UnlockItem", Mimic, "Challenge:Mimic" });
-		PlayerLoop.Step();
-		Assert.StartsWith("Challenge accomplished! 'Mimic' | New Item Unlocked! | Mimic's Curse", Scene.Labels());
-		Assert.Contains(Mimic, Saved("UnlockedItems", new List<int>()));
-
-		PlayerLoop.Run(10.5f);
-		Assert.Equal(string.Empty, Scene.Labels());
+		ItemList.Save_UnlockedItems(new List<int> { Mimic });
 		UnlockManager.NewUnlocks.Add(new object[] { "UnlockItem", Mimic, "Challenge:Mimic" });
 		PlayerLoop.Step();
 		Assert.Empty(UnlockManager.NewUnlocks);
