@@ -97,7 +97,7 @@ public static class Program
 		{
 			Input.Press(Key);
 			PlayerLoop.Run(0.3f);
-			Console.WriteLine("--- after " + Key + ": color " + _Player._HSV_Value + ", skin " + _Player._Animation_Renderer.materials[0].name + ", menu " + (MainNetwork.DoCustomize != null ? "open" : "closed"));
+			Console.WriteLine("--- after " + Key + ": color " + _Player._HSV_Value + ", skin " + _Player._Animation_Renderer.sharedMaterial.name + ", menu " + (MainNetwork.DoCustomize != null ? "open" : "closed"));
 			Console.WriteLine(Lines(Station._TextMesh.text));
 		}
 
@@ -479,7 +479,10 @@ class CollapsedConsole : TextWriter
 		{
 			Out.WriteLine("  (the line above " + Repeats + " more times)");
 		}
-		Out.WriteLine(Line);
+		if(Line != null)
+		{
+			Out.WriteLine(Line);
+		}
 		Last = Line;
 		Repeats = 0;
 	}

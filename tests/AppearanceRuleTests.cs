@@ -52,13 +52,25 @@ public class AppearanceRuleTests : GameTest
 
 		Press(KeyCode.LeftArrow);
 		Assert.Contains("[ < Skin: Gold > ]", Menu());
-		Assert.Equal("Gold", _Player._Animation_Renderer.materials[0].name);
+		Assert.Equal("Gold", _Player._Animation_Renderer.sharedMaterial.name);
 		Assert.Contains("< Skin Color: White >", Menu());
 		Assert.Contains("< Skin Intensity: 1 >", Menu());
 
 		Press(KeyCode.RightArrow);
 		Assert.Contains("[ < Skin: Default > ]", Menu());
-		Assert.Equal("Default", _Player._Animation_Renderer.materials[0].name);
+		Assert.Equal("Default", _Player._Animation_Renderer.sharedMaterial.name);
+	}
+
+	[Fact]
+	public void MenuOpensOnTheSkinWorn()
+	{
+		Hub(20, "Default", "Camo", "Gold");
+		_Player.GetComponent<PhotonView>().RPC("DoSetSkin", PhotonTargets.All, "Gold", 0f, 1f);
+		_Player.transform.position = new Vector3(1, 2, 0);
+		PlayerLoop.Run(1);
+		Assert.Contains("[ < Color: 0 > ]", Menu());
+		Assert.Contains("< Skin: Gold >", Menu());
+		Assert.Equal("Gold", _Player._Animation_Renderer.sharedMaterial.name);
 	}
 
 	[Fact]

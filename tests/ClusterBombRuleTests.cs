@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -42,5 +43,25 @@ public class ClusterBombRuleTests : GameTest
 
 		Assert.True(Bomb == null);
 		Assert.InRange(Assert.Single(Explosions).transform.position.y, -0.5f, 0.5f);
+	}
+
+	[Fact]
+	public void ExplosionSettingsReadTheSameInEveryLocale()
+	{
+		NewScene(1);
+		Scene.BuildMainNetwork();
+		Scene.BuildRoom(100, "Room");
+		Player _Player = Scene.BuildPlayer(new Vector3(-30, 1, 100));
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		ClusterBomb Bomb = Scene.BuildClusterBomb("ClusterBomb_1", new Vector3(0, 5, 100), _Player.GetComponent<PhotonView>().viewID, 4);
+		Bomb.Size = 0.5f;
+		while(Bomb != null && Time.time < 2)
+		{
+			PlayerLoop.Step();
+		}
+		Assert.Equal(1.5f, Assert.Single(Scene.Find<Missile_Explosion>()).ExploSize);
+
+		MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, _Player.GetComponent<PhotonView>().viewID, new Vector3(0, 0, 100), new string[] { "Size:2.5" });
+		Assert.Equal(2.5f, Scene.Find<Missile_Explosion>()[1].ExploSize);
 	}
 }

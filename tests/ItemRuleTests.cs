@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
@@ -138,6 +139,27 @@ public class ItemRuleTests : GameTest
 		ItemNew Spawned = Assert.Single(Scene.Find<ItemNew>());
 		Assert.Equal(UltimateCorruption, Spawned.ItemID);
 		Assert.Equal(ViewID, Spawned.OnlyForPlayerID);
+	}
+
+	[Fact]
+	public void SynergyResultTakenByAnotherLeavesTheNextResult()
+	{
+		World(1, 0);
+		Scene.SetRoomProperty("UltimateCorruption", true);
+		Dictionary<string, object> Crown = new Dictionary<string, object>() { { "Icon", "GlitchCrown" }, { "Rarity", 2 }, { "SynergyResult", new object[] { "Corruption", 3 } }, { "IconTex", ItemList.Items[UltimateCorruption]["IconTex"] } };
+		ItemList.Items.Add(Crown);
+		try
+		{
+			Take(CorruptData);
+			Take(GlitchBlade);
+			Take(VirusCore);
+			Assert.Null(Mine("SynergySpawnedUltimateCorruption"));
+			Assert.Equal(true, Mine("SynergySpawnedGlitchCrown"));
+		}
+		finally
+		{
+			ItemList.Items.Remove(Crown);
+		}
 	}
 
 	[Fact]

@@ -55,6 +55,19 @@ public class VillainRuleTests : GameTest
 	}
 
 	[Fact]
+	public void LineLeftOfTheScreenShrinksAndTheSceneGoesOn()
+	{
+		VillainRoom(1);
+		Cam._Camera.GetComponent<Cam>().Offset = new Vector3(40, 3, -30);
+		Villain(0);
+		PlayerLoop.Run(22);
+
+		ChatMsg Line = Assert.Single(Scene.ChatMessages());
+		Assert.StartsWith("I've taken a liking", Scene.Visible(Line.GetComponent<TextMesh>().text));
+		Assert.True(Line.transform.localScale.x <= 0);
+	}
+
+	[Fact]
 	public void EndingAddsToTheWinStreak()
 	{
 		VillainRoom(6);

@@ -53,7 +53,6 @@ namespace UnityEngine
 			{
 				slots = (Material[])value.Clone();
 				owned = new bool[slots.Length];
-				Array.Fill(owned, true);
 			}
 		}
 

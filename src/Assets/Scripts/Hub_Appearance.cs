@@ -191,7 +191,7 @@ public class Hub_Appearance : MonoBehaviour
 				SkinSelected = 0;
 				for(int i = 0; i < UnlockedSkins.Count; i++)
 				{
-					if(_Player._Animation_Renderer.materials[0].name == UnlockedSkins[i])
+					if(_Player._Animation_Renderer.materials[0].name.Replace(" (Instance)", string.Empty) == UnlockedSkins[i])
 					{
 						SkinSelected = i;
 						i = 99999;
@@ -433,6 +433,7 @@ public class Hub_Appearance : MonoBehaviour
 				{
 					PlayerPrefs.SetInt("NewUnlockedSkin" + SkinName, 0);
 				}
+				RecentlyUnlockedSkins.Clear();
 			}
 
 

@@ -118,36 +118,36 @@ public class ItemNew : MonoBehaviour {
 				foreach (object data in _PhotonView.instantiationData) {
 
 					if (data.GetType ().ToString () == "System.String") {
-						if (((string)data).Contains ("ItemID")) {
+						if (((string)data).StartsWith ("ItemID")) {
 							ItemID = int.Parse (((string)data).Split(new char[]{':'})[1]);
 						}
-						if (((string)data).Contains ("Cost")) {
+						if (((string)data).StartsWith ("Cost")) {
 							Cost = int.Parse (((string)data).Split(new char[]{':'})[1]);
 						}
-						if (((string)data).Contains ("OnlyForPlayerID")) {
+						if (((string)data).StartsWith ("OnlyForPlayerID")) {
 							OnlyForPlayerID = int.Parse (((string)data).Split(new char[]{':'})[1]);
 						}
-						if (((string)data).Contains ("IsHidden")) {
+						if (((string)data).StartsWith ("IsHidden")) {
 							IsHidden = true;
 						}
-						if (((string)data).Contains ("LockedTimer")) {
+						if (((string)data).StartsWith ("LockedTimer")) {
 							LockedTimer = int.Parse (((string)data).Split(new char[]{':'})[1]);
 							HasLockedTimer = true;
 						}
-						if (((string)data).Contains ("IconStartPos")) {
+						if (((string)data).StartsWith ("IconStartPos")) {
 							IconStartPos = new Vector3 (
 								float.Parse (((string)data).Split (new char[] { ':' }) [1].Split (new char[] { '|' }) [0]),
 								float.Parse (((string)data).Split (new char[] { ':' }) [1].Split (new char[] { '|' }) [1]),
 								float.Parse (((string)data).Split (new char[] { ':' }) [1].Split (new char[] { '|' }) [2]));
 						}
-						if (((string)data).Contains ("DestroyOtherItems")) {
+						if (((string)data).StartsWith ("DestroyOtherItems")) {
 							DestroyOtherItems = true;
 						}
-						if (((string)data).Contains ("TwitchVote")) {
+						if (((string)data).StartsWith ("TwitchVote")) {
 							TwitchVote = true;
 							OnlyForPlayerID = -1;
 						}
-						if (((string)data).Contains ("TwitchBits")) {
+						if (((string)data).StartsWith ("TwitchBits")) {
 							TwitchBitsBy = ((string)data).Split(new char[]{':'})[1];
 						}
 					}
@@ -395,6 +395,7 @@ public class ItemNew : MonoBehaviour {
 		if (_LevelSettings == null) {
 			PhotonNetwork.Destroy (gameObject);
 			Destroy (gameObject);
+			return;
 		}
 
 		if (!CorruptItem_ResetStats) {
@@ -899,14 +900,14 @@ public class ItemNew : MonoBehaviour {
 										if (!PhotonNetwork.room.CustomProperties.ContainsKey ("UltimateCorruption")) {
 											room_Hashtable.Add ("UltimateCorruption", true);
 										} else {
-											break;
+											continue;
 										}
 									}
 
 									if (!PhotonNetwork.room.CustomProperties.ContainsKey (PickedUpByPlayerID.ToString () + "SynergySpawned" + (string)ItemEntry ["Icon"])) {
 										room_Hashtable.Add (PickedUpByPlayerID.ToString () + "SynergySpawned"+ (string)ItemEntry ["Icon"] , true);
 									} else {
-										break;
+										continue;
 									}
 
 									MainNetwork._PhotonView.RPC ("DropItemForPlayerOnly", PhotonTargets.MasterClient, PickedUpByPlayerID, 1, (string)ItemEntry ["Icon"]);
@@ -1025,7 +1026,8 @@ public class ItemNew : MonoBehaviour {
 
 		if (Cost > 0) {
 			PickedUpBy.GetComponent<Player> ().CurrentlyPickingUpItem = Time.time;
-			MainNetwork._PhotonView.RPC ("SendMsg", PhotonTargets.All, PlayerID, "-" + Cost.ToString () + " Coins", 0f, false);
+			if (PhotonView.Find (PlayerID).isMine)
+				MainNetwork._PhotonView.RPC ("SendMsg", PhotonTargets.All, PlayerID, "-" + Cost.ToString () + " Coins", 0f, false);
 		}
 
 

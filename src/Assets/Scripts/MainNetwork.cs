@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 public class MainNetwork : MonoBehaviour
@@ -86,15 +87,15 @@ public class MainNetwork : MonoBehaviour
 		{
 			if(Setting.StartsWith("Size:"))
 			{
-				Size = float.Parse(Setting.Split(':')[1]);
+				Size = float.Parse(Setting.Split(':')[1], CultureInfo.InvariantCulture);
 			}
 			if(Setting.StartsWith("Dmg:"))
 			{
-				Dmg = float.Parse(Setting.Split(':')[1]);
+				Dmg = float.Parse(Setting.Split(':')[1], CultureInfo.InvariantCulture);
 			}
 			if(Setting.StartsWith("Color:"))
 			{
-				Hue = float.Parse(Setting.Split(':')[1]);
+				Hue = float.Parse(Setting.Split(':')[1], CultureInfo.InvariantCulture);
 			}
 		}
 

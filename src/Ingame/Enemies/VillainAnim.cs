@@ -1096,7 +1096,7 @@ public class VillainAnim : MonoBehaviour
                 _LeftHand.localPosition = new Vector3(_LeftHand.localPosition.x, _LeftHand.localPosition.y, _LeftHandPos.z);
                 _LeftHand.localScale = Vector3.one * 3;
 
-                _RightHand.position = new Vector3(Mathf.Lerp(_RightHand.position.x, MyPlayerPos.x - 2, 2 * Time.deltaTime), LevelCenter.y, LevelCenter.z);
+                _RightHand.position = new Vector3(Mathf.Lerp(_RightHand.position.x, MyPlayerPos.x + 2, 2 * Time.deltaTime), LevelCenter.y, LevelCenter.z);
                 _RightHand.localPosition = new Vector3(_RightHand.localPosition.x, _RightHand.localPosition.y, _RightHandPos.z);
                 _RightHand.localScale = Vector3.one * 3;
             }
@@ -1124,7 +1124,7 @@ public class VillainAnim : MonoBehaviour
             {
                 Cam.EndingGlitchAmount = ((4 - Timer) / 4) * 10;
             }
-            IngameGui.VillainOverrideGui = Mathf.Clamp01(Timer - 4);
+            IngameGui.VillainOverrideGui = Mathf.Clamp01(Timer / 4);
 
             if (Timer <= 0)
             {

@@ -156,7 +156,7 @@ public class ChatMsg : MonoBehaviour {
 
 		if (VillainText)
 		{
-			while (_TextMesh_Renderer.bounds.center.x - _TextMesh_Renderer.bounds.extents.x - 5f < Cam._Camera.ScreenToWorldPoint(new Vector3(0, 0, Cam._Camera.nearClipPlane)).x)
+			while (_TextMesh_Renderer.bounds.center.x - _TextMesh_Renderer.bounds.extents.x - 5f < Cam._Camera.ScreenToWorldPoint(new Vector3(0, 0, Cam._Camera.nearClipPlane)).x && _Transform.localScale.x > 0f)
 			{
 				_Transform.localScale = _Transform.localScale - Vector3.one * 0.1f * Time.deltaTime;
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
@@ -69,9 +70,9 @@ public class ClusterBomb : MonoBehaviour {
 			{
 				List<string> _Settings = new List<string>();
 
-				_Settings.Add("Size:" + (3f * this.Size).ToString());
-				_Settings.Add("Dmg:" + this.Damage.ToString());
-				_Settings.Add("Color:" + Mathf.Repeat(HSV_Value - 0.12f, 1f).ToString());
+				_Settings.Add("Size:" + (3f * this.Size).ToString(CultureInfo.InvariantCulture));
+				_Settings.Add("Dmg:" + this.Damage.ToString(CultureInfo.InvariantCulture));
+				_Settings.Add("Color:" + Mathf.Repeat(HSV_Value - 0.12f, 1f).ToString(CultureInfo.InvariantCulture));
 				_Settings.Add("DontDoClusterBombs");
 
 				MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, new object[] {PlayerID, _Transform.position, _Settings.ToArray()});
