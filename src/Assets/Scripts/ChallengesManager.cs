@@ -103,7 +103,7 @@ public class ChallengesManager : MonoBehaviour {
 
 		if (ChallState.Contains(LevelMaster.LevelIndex.ToString() + "ShopItemBuy")) 
 		{
-			MonoBehaviour.print((int)ChallState[LevelMaster.LevelIndex.ToString() + "ShopItemBuy"]);
+			print((int)ChallState[LevelMaster.LevelIndex.ToString() + "ShopItemBuy"]);
 			if ((int)ChallState[LevelMaster.LevelIndex.ToString() + "ShopItemBuy"] >= 3) 
 			{
 				DoUnlock("Out of stock");

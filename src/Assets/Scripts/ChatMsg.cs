@@ -21,14 +21,14 @@ public class ChatMsg : MonoBehaviour {
 
 	private void Start () 
 	{
-		_Transform = base.transform;
+		_Transform = transform;
 
 		StartPos = _Transform.position;
 
 		StartPos.z = Mathf.Round (_Transform.position.z / 100f) * 100f - 20f;
 		_Transform.position = StartPos;
 
-		_TextMesh = base.GetComponent<TextMesh> ();
+		_TextMesh = GetComponent<TextMesh> ();
 		_TextMesh_Renderer = GetComponent<Renderer> ();
 
 		string HullText_FormattedForCharsNotExceedingMaxLineLength = string.Empty;
@@ -53,7 +53,7 @@ public class ChatMsg : MonoBehaviour {
 		_TextMesh.text = string.Empty;
 
 
-		LevelMaster.LocalLevelObjects.Add (base.gameObject);
+		LevelMaster.LocalLevelObjects.Add (gameObject);
 
 		if (FullText.Contains ("<")) 
 		{
@@ -87,7 +87,7 @@ public class ChatMsg : MonoBehaviour {
 					DestroyImmediate (_BoxCollider);
 				}
 
-				_BoxCollider = base.gameObject.AddComponent<BoxCollider> ();
+				_BoxCollider = gameObject.AddComponent<BoxCollider> ();
 				_BoxCollider.size = _BoxCollider.size + Vector3.forward;
 			}
 		}
@@ -147,7 +147,7 @@ public class ChatMsg : MonoBehaviour {
 			if (!DontDestroy) {
 				val -= 6f * Time.deltaTime;
 				if (val <= 0f) {
-					state = 4; Destroy (base.gameObject);
+					state = 4; Destroy (gameObject);
 				}
 
 				_Transform.localScale = Vector3.Lerp (Vector3.zero, Vector3.one * 1f, val);

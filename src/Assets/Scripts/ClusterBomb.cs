@@ -24,7 +24,7 @@ public class ClusterBomb : MonoBehaviour {
 
 	private void Start () 
 	{
-		_Transform = base.transform;
+		_Transform = transform;
 
 		Dir.z = 0;
 
@@ -38,7 +38,7 @@ public class ClusterBomb : MonoBehaviour {
 		_Color.a = 0.7f;
 		_Renderer.material.color = Color.Lerp(_Color, Color.white, 0.3f);
 
-		Destroy(base.gameObject, 30f);
+		Destroy(gameObject, 30f);
 	}
 	
 	private void Update ()
@@ -70,13 +70,13 @@ public class ClusterBomb : MonoBehaviour {
 			{
 				List<string> _Settings = new List<string>();
 
-				_Settings.Add("Size:" + (3f * this.Size).ToString(CultureInfo.InvariantCulture));
-				_Settings.Add("Dmg:" + this.Damage.ToString(CultureInfo.InvariantCulture));
+				_Settings.Add("Size:" + (3f * Size).ToString(CultureInfo.InvariantCulture));
+				_Settings.Add("Dmg:" + Damage.ToString(CultureInfo.InvariantCulture));
 				_Settings.Add("Color:" + Mathf.Repeat(HSV_Value - 0.12f, 1f).ToString(CultureInfo.InvariantCulture));
 				_Settings.Add("DontDoClusterBombs");
 
 				MainNetwork._PhotonView.RPC("DoExplodeNew", PhotonTargets.All, new object[] {PlayerID, _Transform.position, _Settings.ToArray()});
-				MainNetwork._PhotonView.RPC("DoDestroyObject", PhotonTargets.All, new object[] {base.gameObject.name});
+				MainNetwork._PhotonView.RPC("DoDestroyObject", PhotonTargets.All, new object[] {gameObject.name});
 			}
 		}
 	}

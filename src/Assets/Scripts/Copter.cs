@@ -24,13 +24,13 @@ public class Copter : MonoBehaviour {
 	// Use this for initialization
 	private void Start ()
 	{
-		_EnemyVars = (EnemyVars)base.gameObject.AddComponent(typeof(EnemyVars));
+		_EnemyVars = (EnemyVars)gameObject.AddComponent(typeof(EnemyVars));
 		_EnemyVars.HP = 10 * _HP;
 		_EnemyVars._Renderer = new Renderer[] {_Renderer};
-		_PhotonView = base.GetComponent<PhotonView>();
-		_Transform = base.transform;
-		_MyCharController = base.GetComponent<MyCharController>();
-		_SphereCollider = base.GetComponent<SphereCollider>();
+		_PhotonView = GetComponent<PhotonView>();
+		_Transform = transform;
+		_MyCharController = GetComponent<MyCharController>();
+		_SphereCollider = GetComponent<SphereCollider>();
 
 		_Animation ["idle"].speed = 4f;
 		_Animation ["attack"].speed = 2.5f;
@@ -42,7 +42,7 @@ public class Copter : MonoBehaviour {
 	// Update is called once per frame
 	private void Update ()
 	{
-		if (_PhotonView.isMine && this._EnemyVars.IsActive)
+		if (_PhotonView.isMine && _EnemyVars.IsActive)
 		{
 			if (Vector2.Distance (_EnemyVars.FocusedPlayer.position, _Transform.position) < 20f) 
 			{
@@ -133,18 +133,18 @@ public class Copter : MonoBehaviour {
 			{
 				stream.SendNext(_Transform.position);
 
-				stream.SendNext(this.AnimState);
+				stream.SendNext(AnimState);
 
-				stream.SendNext(this._EnemyVars.HP);
+				stream.SendNext(_EnemyVars.HP);
 				
 			} 
 			else 
 			{
 				_Transform.position = (Vector3)stream.ReceiveNext();
 
-				this.AnimState = (int)stream.ReceiveNext();
+				AnimState = (int)stream.ReceiveNext();
 
-				this._EnemyVars.HP = (float)stream.ReceiveNext();
+				_EnemyVars.HP = (float)stream.ReceiveNext();
 			}
 		}
 	}

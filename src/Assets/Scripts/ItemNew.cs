@@ -528,8 +528,8 @@ public class ItemNew : MonoBehaviour {
 				
 
 				if (_LevelSettings.Event.Contains ("Final") || _LevelSettings.Level_Name.Contains ("Final")) {
-					if (Vector2.Distance (this._Transform.position, _LevelSettings.Portal.position) > 20) {
-						Vector3 dirToPortal = _LevelSettings.Portal.position - this._Transform.position;
+					if (Vector2.Distance (_Transform.position, _LevelSettings.Portal.position) > 20) {
+						Vector3 dirToPortal = _LevelSettings.Portal.position - _Transform.position;
 						dirToPortal.z = 0;
 
 						moveTo = moveTo + dirToPortal.normalized * 5;
@@ -537,8 +537,8 @@ public class ItemNew : MonoBehaviour {
 
 					_MyCharController.Move (moveTo);
 				} else if (_LevelSettings.Event == "Boss") {
-					if (Vector2.Distance (this._Transform.position, _LevelSettings.Portal_Boss.position) > 20) {
-						Vector3 dirToPortal = _LevelSettings.Portal_Boss.position - this._Transform.position;
+					if (Vector2.Distance (_Transform.position, _LevelSettings.Portal_Boss.position) > 20) {
+						Vector3 dirToPortal = _LevelSettings.Portal_Boss.position - _Transform.position;
 						dirToPortal.z = 0;
 
 						moveTo = moveTo + dirToPortal.normalized * 5;
@@ -550,7 +550,7 @@ public class ItemNew : MonoBehaviour {
 
 
 					if (Physics.Raycast (_Transform.position, (Vector3)_LevelSettings.Portal_Secret.position - _Transform.position, out hit, (Vector3.Distance (_LevelSettings.Portal_Secret.position, _Transform.position)-0.1f), ScoreMask)) {
-						Vector3 dirToPortal = _LevelSettings.Portal_Secret.position - this._Transform.position;
+						Vector3 dirToPortal = _LevelSettings.Portal_Secret.position - _Transform.position;
 						dirToPortal.z = 0;
 						_Transform.position = _Transform.position + dirToPortal.normalized * 5 * Time.deltaTime;
 					} else {
@@ -807,7 +807,7 @@ public class ItemNew : MonoBehaviour {
 
 				Icon_Transform.localScale = Vector3.zero;
 
-				GameObject GrabSound = (GameObject)Instantiate (UnityEngine.Resources.Load ("Audio/Audio_ItemPickupB"), Icon_Transform.position, Quaternion.identity);
+				GameObject GrabSound = (GameObject)Instantiate (Resources.Load ("Audio/Audio_ItemPickupB"), Icon_Transform.position, Quaternion.identity);
 				Destroy (GrabSound, 10);
 				GrabSound.GetComponent<AudioSource> ().Play ();
 
@@ -1136,8 +1136,8 @@ public class ItemNew : MonoBehaviour {
 
 	void OnPhotonSerializeView (PhotonStream stream, PhotonMessageInfo info) {
 		if (stream.isWriting) {
-			stream.SendNext (this.transform.position);
-			stream.SendNext (this.LockedTimer);
+			stream.SendNext (transform.position);
+			stream.SendNext (LockedTimer);
 		} else {
 			_Transform.position = (Vector3)stream.ReceiveNext ();
 			LockedTimer = (float)stream.ReceiveNext ();
