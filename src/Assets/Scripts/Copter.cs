@@ -24,7 +24,7 @@ public class Copter : MonoBehaviour {
 	// Use this for initialization
 	private void Start ()
 	{
-		_EnemyVars = (EnemyVars)gameObject.AddComponent(typeof(EnemyVars));
+		_EnemyVars = gameObject.AddComponent<EnemyVars>();
 		_EnemyVars.HP = 10 * _HP;
 		_EnemyVars._Renderer = new Renderer[] {_Renderer};
 		_PhotonView = GetComponent<PhotonView>();

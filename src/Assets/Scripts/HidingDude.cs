@@ -25,7 +25,7 @@ public class HidingDude : MonoBehaviour
 
 	void Start()
 	{
-		_EnemyVars = gameObject.AddComponent(typeof(EnemyVars)) as EnemyVars;
+		_EnemyVars = gameObject.AddComponent<EnemyVars>();
 		_EnemyVars.HP = 10;
 		_EnemyVars._Renderer = new Renderer[] {_Renderer};
 

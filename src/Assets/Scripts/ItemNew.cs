@@ -349,7 +349,7 @@ public class ItemNew : MonoBehaviour {
 				foreach (short item in (short[])PhotonNetwork.room.CustomProperties [OnlyForPlayerID.ToString () + "ItemList"]) {
 					if (ItemList.Items [item].ContainsKey ("Synergy")) {
 						if (ItemList.Items [item] ["Synergy"] == SynergyResult_Synergy) {
-							PlayerInventory.Add ((int)item);
+							PlayerInventory.Add (item);
 						}
 					}
 				}
@@ -487,16 +487,16 @@ public class ItemNew : MonoBehaviour {
 
 
 				if (_LevelSettings.EnemySpawnPoints != null && _LevelSettings.EnemySpawnPoints.Count > 0) {
-					TargetPos = (Vector3)_LevelSettings.EnemySpawnPoints [0];
+					TargetPos = _LevelSettings.EnemySpawnPoints [0];
 					foreach (Vector2 spawnPoint in _LevelSettings.EnemySpawnPoints) {
 						if (Vector2.Distance (_Transform.position, spawnPoint) <= Vector2.Distance (_Transform.position, TargetPos)) {
-							TargetPos = (Vector3)spawnPoint;
+							TargetPos = spawnPoint;
 						}
 
 						
 
 
-						if (!Physics.Raycast (_Transform.position, (Vector3)spawnPoint + Vector3.forward * (float)_LevelSettings.Zpos - _Transform.position, out hit, (Vector3.Distance ((Vector3)spawnPoint + Vector3.forward * (float)_LevelSettings.Zpos, _Transform.position)-0.1f), ScoreMask)) {
+						if (!Physics.Raycast (_Transform.position, (Vector3)spawnPoint + Vector3.forward * _LevelSettings.Zpos - _Transform.position, out hit, (Vector3.Distance ((Vector3)spawnPoint + Vector3.forward * _LevelSettings.Zpos, _Transform.position)-0.1f), ScoreMask)) {
 							OutOfSpawnRoom = true;
 						}
 					}
@@ -549,7 +549,7 @@ public class ItemNew : MonoBehaviour {
 
 
 
-					if (Physics.Raycast (_Transform.position, (Vector3)_LevelSettings.Portal_Secret.position - _Transform.position, out hit, (Vector3.Distance (_LevelSettings.Portal_Secret.position, _Transform.position)-0.1f), ScoreMask)) {
+					if (Physics.Raycast (_Transform.position, _LevelSettings.Portal_Secret.position - _Transform.position, out hit, (Vector3.Distance (_LevelSettings.Portal_Secret.position, _Transform.position)-0.1f), ScoreMask)) {
 						Vector3 dirToPortal = _LevelSettings.Portal_Secret.position - _Transform.position;
 						dirToPortal.z = 0;
 						_Transform.position = _Transform.position + dirToPortal.normalized * 5 * Time.deltaTime;
@@ -873,15 +873,15 @@ public class ItemNew : MonoBehaviour {
 						HashSet<int> ItemsAdded = new HashSet<int> ();
 
 						foreach (short item in PlayerItemList) {
-							if (ItemList.Items [(int)item].ContainsKey ("Synergy")) {
-								if ((string)ItemList.Items [(int)item] ["Synergy"] == (string)ItemList.Items [ItemID] ["Synergy"]) {
+							if (ItemList.Items [item].ContainsKey ("Synergy")) {
+								if ((string)ItemList.Items [item] ["Synergy"] == (string)ItemList.Items [ItemID] ["Synergy"]) {
 
 
-									if ((int)ItemList.Items [(int)item] ["Rarity"] == 0) {
+									if ((int)ItemList.Items [item] ["Rarity"] == 0) {
 										SynergyCR++;
 									} else {
-										if (!ItemsAdded.Contains ((int)item)) {
-											ItemsAdded.Add ((int)item);
+										if (!ItemsAdded.Contains (item)) {
+											ItemsAdded.Add (item);
 											SynergyCR++;
 										}
 									}

@@ -376,7 +376,7 @@ public class UnlockManager : MonoBehaviour
             GUI.DrawTexture(new Rect((w * 0.5f) - 200 - 150 - 3, (h * 0.5f) - 30 + 31 + offset - 3, 306, 66), whitePixel, ScaleMode.ScaleAndCrop);
 
             GUI.color = Color.HSVToRGB(Mathf.Repeat(Time.time * 0.4f, 1.0f), 1.0f, 1.0f);
-            GUI.DrawTexture(new Rect((w * 0.5f) - 200 - 150, (h * 0.5f) - 30 + 31 + offset, Mathf.Lerp(0.0f, 300.0f, ((float)OldProgress + (float)ProgressAnim) / 100.0f), 60), whitePixel, ScaleMode.ScaleAndCrop);
+            GUI.DrawTexture(new Rect((w * 0.5f) - 200 - 150, (h * 0.5f) - 30 + 31 + offset, Mathf.Lerp(0.0f, 300.0f, (OldProgress + ProgressAnim) / 100.0f), 60), whitePixel, ScaleMode.ScaleAndCrop);
 
 
 
@@ -446,7 +446,7 @@ public class UnlockManager : MonoBehaviour
             GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), dt);
             GUI.skin.label.alignment = TextAnchor.UpperLeft;
 
-            float aspect = (float)ItemUnlock_Icon.width / (float)ItemUnlock_Icon.height;
+            float aspect = (float)ItemUnlock_Icon.width / ItemUnlock_Icon.height;
             int Size = 150 + Mathf.RoundToInt(15.0f * (Mathf.SmoothStep(0.0f, 1.0f, Mathf.Clamp01(-3.0f + Mathf.PingPong(Time.time * 5.5f, 4f)))));
 
 
