@@ -37,14 +37,14 @@ public class ChatMsg : MonoBehaviour {
 
 		foreach (char CurrentChar in _TextMesh.text) 
 		{
-			if (CurrentLineLength >= MaxLineLength && CurrentChar.ToString () == " " || CurrentChar.ToString () == "§") 
+			if (CurrentLineLength >= MaxLineLength && CurrentChar == ' ' || CurrentChar == '§') 
 			{
 				HullText_FormattedForCharsNotExceedingMaxLineLength += "\n";
 				CurrentLineLength = 0;
 			} 
 			else
 			{
-				HullText_FormattedForCharsNotExceedingMaxLineLength += CurrentChar.ToString ();
+				HullText_FormattedForCharsNotExceedingMaxLineLength += CurrentChar;
 			}
 			CurrentLineLength ++;
 		}

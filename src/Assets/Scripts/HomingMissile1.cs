@@ -91,7 +91,7 @@ public class HomingMissile1 : MonoBehaviour
 		{
 			if(PlayerItems.HomingMissile_List[i].name == gameObject.name)
 			{
-				PlayerItems.HomingMissile_List.RemoveAt(PlayerItems.HomingMissile_List.IndexOf(PlayerItems.HomingMissile_List[i]));
+				PlayerItems.HomingMissile_List.RemoveAt(i);
 				break;
 			}
 		}

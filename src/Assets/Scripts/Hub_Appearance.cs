@@ -449,12 +449,11 @@ public class Hub_Appearance : MonoBehaviour
 
 	public float RoundToNearestHalf(float A)
 	{
-		return A = Mathf.Round(A * 10 * 2) * 0.5f / 10;
+		return Mathf.Round(A * 10 * 2) * 0.5f / 10;
 	}
 
 	bool InputAccept(int LocalPlayer)
 	{
-		bool _Bool = true;
-		return MyInputManager.Input_ConfirmDown[LocalPlayer] || Input.GetKeyDown(KeyCode.Return) || (MyInputManager.PlayerInputType[LocalPlayer] == 1 && MyInputManager.Input_JumpDown[LocalPlayer] == _Bool);
+		return MyInputManager.Input_ConfirmDown[LocalPlayer] || Input.GetKeyDown(KeyCode.Return) || (MyInputManager.PlayerInputType[LocalPlayer] == 1 && MyInputManager.Input_JumpDown[LocalPlayer]);
 	}
 }

@@ -859,7 +859,7 @@ public class VillainAnim : MonoBehaviour
 
                 if(Type == 4 && TextLine == 2)
                 {
-                    GameObject _GlitchEffect = (GameObject)Instantiate(Resources.Load("VillainGetsInfectedParticles"), LevelCenter + (Vector3.up * 20), Quaternion.identity);
+                    Instantiate(Resources.Load("VillainGetsInfectedParticles"), LevelCenter + (Vector3.up * 20), Quaternion.identity);
                     Infected = true;
                     Cam.CameraGlitchTimer = 6;
                     InfectedShake = 1F;
