@@ -188,23 +188,23 @@ public class ChallengesManager : MonoBehaviour {
 			{
 				if (Challenge.Name == _ChallengeName)
 				{
-					List<object> temp = new List<object>();
+					List<object> NewUnlockData = new List<object>();
 
 					if (Challenge.UnlockType == "Item")
 					{
-						temp.Add("UnlockItem");
-						temp.Add(ItemList.ItemNameToID(Challenge.Unlock));
+						NewUnlockData.Add("UnlockItem");
+						NewUnlockData.Add(ItemList.ItemNameToID(Challenge.Unlock));
 					}
 
 					if (Challenge.UnlockType == "Char")
 					{
-						temp.Add("UnlockChar");
-						temp.Add(Challenge.Unlock);
+						NewUnlockData.Add("UnlockChar");
+						NewUnlockData.Add(Challenge.Unlock);
 					}
 
-					temp.Add("Challenge:" + _ChallengeName);
+					NewUnlockData.Add("Challenge:" + _ChallengeName);
 
-					UnlockManager.NewUnlocks.Add(temp.ToArray());
+					UnlockManager.NewUnlocks.Add(NewUnlockData.ToArray());
 
 					break;
 				}

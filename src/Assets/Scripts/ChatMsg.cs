@@ -31,7 +31,7 @@ public class ChatMsg : MonoBehaviour {
 		_TextMesh = GetComponent<TextMesh> ();
 		_TextMesh_Renderer = GetComponent<Renderer> ();
 
-		string HullText_FormattedForCharsNotExceedingMaxLineLength = string.Empty;
+		string WrappedText = string.Empty;
 
 		int CurrentLineLength = 0;
 
@@ -39,17 +39,17 @@ public class ChatMsg : MonoBehaviour {
 		{
 			if (CurrentLineLength >= MaxLineLength && CurrentChar == ' ' || CurrentChar == '§') 
 			{
-				HullText_FormattedForCharsNotExceedingMaxLineLength += "\n";
+				WrappedText += "\n";
 				CurrentLineLength = 0;
 			} 
 			else
 			{
-				HullText_FormattedForCharsNotExceedingMaxLineLength += CurrentChar;
+				WrappedText += CurrentChar;
 			}
 			CurrentLineLength ++;
 		}
 
-		FullText = HullText_FormattedForCharsNotExceedingMaxLineLength;
+		FullText = WrappedText;
 		_TextMesh.text = string.Empty;
 
 

@@ -465,9 +465,9 @@ public class ItemNew : MonoBehaviour {
 
 			RaycastHit hit;
 
-			LayerMask ScoreMask = LayerMask.GetMask (new string[]{ "Default", "Lava" });
+			LayerMask GroundMask = LayerMask.GetMask (new string[]{ "Default", "Lava" });
 
-			if (Physics.Raycast (_Transform.position, Vector3.down, out hit, 999, ScoreMask)) {
+			if (Physics.Raycast (_Transform.position, Vector3.down, out hit, 999, GroundMask)) {
 
 				if (hit.distance <= 9) {
 					moveTo += Vector3.up * 10 * Time.deltaTime;
@@ -496,13 +496,13 @@ public class ItemNew : MonoBehaviour {
 						
 
 
-						if (!Physics.Raycast (_Transform.position, (Vector3)spawnPoint + Vector3.forward * _LevelSettings.Zpos - _Transform.position, out hit, (Vector3.Distance ((Vector3)spawnPoint + Vector3.forward * _LevelSettings.Zpos, _Transform.position)-0.1f), ScoreMask)) {
+						if (!Physics.Raycast (_Transform.position, (Vector3)spawnPoint + Vector3.forward * _LevelSettings.Zpos - _Transform.position, out hit, (Vector3.Distance ((Vector3)spawnPoint + Vector3.forward * _LevelSettings.Zpos, _Transform.position)-0.1f), GroundMask)) {
 							OutOfSpawnRoom = true;
 						}
 					}
 				}
 
-				if (Physics.Raycast (_Transform.position - Vector3.forward*10, Vector3.forward, out hit, 20, ScoreMask)) {
+				if (Physics.Raycast (_Transform.position - Vector3.forward*10, Vector3.forward, out hit, 20, GroundMask)) {
 					OutOfSpawnRoom = false;
 				}
 
@@ -549,7 +549,7 @@ public class ItemNew : MonoBehaviour {
 
 
 
-					if (Physics.Raycast (_Transform.position, _LevelSettings.Portal_Secret.position - _Transform.position, out hit, (Vector3.Distance (_LevelSettings.Portal_Secret.position, _Transform.position)-0.1f), ScoreMask)) {
+					if (Physics.Raycast (_Transform.position, _LevelSettings.Portal_Secret.position - _Transform.position, out hit, (Vector3.Distance (_LevelSettings.Portal_Secret.position, _Transform.position)-0.1f), GroundMask)) {
 						Vector3 dirToPortal = _LevelSettings.Portal_Secret.position - _Transform.position;
 						dirToPortal.z = 0;
 						_Transform.position = _Transform.position + dirToPortal.normalized * 5 * Time.deltaTime;
@@ -869,7 +869,7 @@ public class ItemNew : MonoBehaviour {
 
 					
 						string Synergy = ((string)ItemList.Items [ItemID] ["Synergy"]);
-						int SynergyCR = 0;
+						int SynergyCount = 0;
 						HashSet<int> ItemsAdded = new HashSet<int> ();
 
 						foreach (short item in PlayerItemList) {
@@ -878,11 +878,11 @@ public class ItemNew : MonoBehaviour {
 
 
 									if ((int)ItemList.Items [item] ["Rarity"] == 0) {
-										SynergyCR++;
+										SynergyCount++;
 									} else {
 										if (!ItemsAdded.Contains (item)) {
 											ItemsAdded.Add (item);
-											SynergyCR++;
+											SynergyCount++;
 										}
 									}
 
@@ -892,7 +892,7 @@ public class ItemNew : MonoBehaviour {
 
 						foreach (Dictionary<string,object> ItemEntry in ItemList.Items) {
 							if (ItemEntry.ContainsKey ("SynergyResult")) {
-								if ((string)((object[])ItemEntry ["SynergyResult"]) [0] == Synergy && SynergyCR >= (int)((object[])ItemEntry ["SynergyResult"]) [1]) {
+								if ((string)((object[])ItemEntry ["SynergyResult"]) [0] == Synergy && SynergyCount >= (int)((object[])ItemEntry ["SynergyResult"]) [1]) {
 
 
 
@@ -913,10 +913,10 @@ public class ItemNew : MonoBehaviour {
 									MainNetwork._PhotonView.RPC ("DropItemForPlayerOnly", PhotonTargets.MasterClient, PickedUpByPlayerID, 1, (string)ItemEntry ["Icon"]);
 
 									if (!ItemList.UnlockedItems.Contains(ItemList.ItemNameToID ((string)ItemEntry ["Icon"]))) {
-										List<object> t = new List<object> ();
-										t.Add ("UnlockItem");
-										t.Add (ItemList.ItemNameToID ((string)ItemEntry ["Icon"]));
-										UnlockManager.NewUnlocks.Add (t.ToArray());
+										List<object> NewUnlockData = new List<object> ();
+										NewUnlockData.Add ("UnlockItem");
+										NewUnlockData.Add (ItemList.ItemNameToID ((string)ItemEntry ["Icon"]));
+										UnlockManager.NewUnlocks.Add (NewUnlockData.ToArray());
 									}
 								}
 							}
@@ -1034,9 +1034,9 @@ public class ItemNew : MonoBehaviour {
 		if (PhotonView.Find (PlayerID).isMine) {
 			if (((string)ItemList.Items [ItemID] ["Icon"]).Contains ("CorruptData")) {
 				if (!PhotonNetwork.room.CustomProperties.ContainsKey (((string)ItemList.Items [ItemID] ["Icon"]))) {
-					Hashtable t = new Hashtable ();
-					t.Add (((string)ItemList.Items [ItemID] ["Icon"]), Random.Range (0, 999999));
-					PhotonNetwork.room.SetCustomProperties (t, null, false);
+					Hashtable room_Hashtable = new Hashtable ();
+					room_Hashtable.Add (((string)ItemList.Items [ItemID] ["Icon"]), Random.Range (0, 999999));
+					PhotonNetwork.room.SetCustomProperties (room_Hashtable, null, false);
 				}
 			}
 		}

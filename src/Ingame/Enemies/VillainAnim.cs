@@ -175,23 +175,23 @@ public class VillainAnim : MonoBehaviour
 
         _LevelSettings = (LevelSettings)LevelMaster._LevelSettings_Hash[Mathf.RoundToInt(_Transform.position.z / 100) * 100];
 
-        bool _IsLevelBordeDataAvaiable = false;
-        foreach (MyFunctions.Entity Temp in _LevelSettings._LevelData._Entities)
+        bool _IsLevelBorderDataAvailable = false;
+        foreach (MyFunctions.Entity _Entity in _LevelSettings._LevelData._Entities)
         {
-            if (Temp.type == "left")
+            if (_Entity.type == "left")
             {
-                LevelLeftBorder = Temp.pos;
+                LevelLeftBorder = _Entity.pos;
                 LevelLeftBorder.z = _LevelSettings.Zpos;
-                _IsLevelBordeDataAvaiable = true;
+                _IsLevelBorderDataAvailable = true;
             }
-            if (Temp.type == "right")
+            if (_Entity.type == "right")
             {
-                LevelRightBorder = Temp.pos;
+                LevelRightBorder = _Entity.pos;
                 LevelRightBorder.z = _LevelSettings.Zpos;
             }
         }
 
-        if (_IsLevelBordeDataAvaiable)
+        if (_IsLevelBorderDataAvailable)
         {
             LevelCenter = Vector3.Lerp(LevelLeftBorder, LevelRightBorder, 0.5F);
         }

@@ -145,14 +145,14 @@ public class UnlockManager : MonoBehaviour
         if (ProgressToSpend > 0)
         {
             List<int> LockedIndex = new List<int>();
-            int ix = 0;
-            foreach (Dictionary<string, object> i in ItemList.Items)
+            int ItemIndex = 0;
+            foreach (Dictionary<string, object> Item in ItemList.Items)
             {
-                if (i.ContainsKey("Locked") && !i.ContainsKey("DontUnlockExp"))
+                if (Item.ContainsKey("Locked") && !Item.ContainsKey("DontUnlockExp"))
                 {
-                    LockedIndex.Add(ix);
+                    LockedIndex.Add(ItemIndex);
                 }
-                ix++;
+                ItemIndex++;
             }
             List<int> UnlockedItems = ItemList.Load_UnlockedItems();
             List<int> UnlockableItems = new List<int>();
@@ -180,9 +180,9 @@ public class UnlockManager : MonoBehaviour
                 }
                 if (NewProgress >= 100)
                 {
-                    int l = ES3.Load<int>("ProgressLevel", MainNetwork._ES3Settings) + 1;
-                    print("Reached New Level: "+l);
-                    ES3.Save<int>("ProgressLevel", l, MainNetwork._ES3Settings);
+                    int Level = ES3.Load<int>("ProgressLevel", MainNetwork._ES3Settings) + 1;
+                    print("Reached New Level: "+Level);
+                    ES3.Save<int>("ProgressLevel", Level, MainNetwork._ES3Settings);
                     ES3.Save<int>("Progress", 0, MainNetwork._ES3Settings);
                 }
                 State = 1;
@@ -200,14 +200,14 @@ public class UnlockManager : MonoBehaviour
     void UnlockRandomItem()
     {
         List<int> LockedIndex = new List<int>();
-        int ix = 0;
-        foreach (Dictionary<string, object> i in ItemList.Items)
+        int ItemIndex = 0;
+        foreach (Dictionary<string, object> Item in ItemList.Items)
         {
-            if (i.ContainsKey("Locked") && !i.ContainsKey("DontUnlockExp"))
+            if (Item.ContainsKey("Locked") && !Item.ContainsKey("DontUnlockExp"))
             {
-                LockedIndex.Add(ix);
+                LockedIndex.Add(ItemIndex);
             }
-            ix++;
+            ItemIndex++;
         }
         List<int> UnlockedItems = ItemList.Load_UnlockedItems();
         List<int> UnlockableItems = new List<int>();
@@ -410,17 +410,17 @@ public class UnlockManager : MonoBehaviour
 
                 GUI.skin.label.fontSize = 40;
                 GUI.skin.label.alignment = TextAnchor.UpperCenter;
-                string dt = "Challenge accomplished!\n'" + ChallengeUnlock + "'";
+                string Text = "Challenge accomplished!\n'" + ChallengeUnlock + "'";
                 GUI.color = new Color(0.10f, 0.10f, 0.10f, 1);
-                GUI.Label(new Rect((w * 0.5f) - 700 + 60 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 - 4, 700, 200), dt);
-                GUI.Label(new Rect((w * 0.5f) - 700 + 60 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 + 4, 700, 200), dt);
-                GUI.Label(new Rect((w * 0.5f) - 700 + 60 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 - 4, 700, 200), dt);
-                GUI.Label(new Rect((w * 0.5f) - 700 + 60 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 + 4, 700, 200), dt);
+                GUI.Label(new Rect((w * 0.5f) - 700 + 60 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 - 4, 700, 200), Text);
+                GUI.Label(new Rect((w * 0.5f) - 700 + 60 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 + 4, 700, 200), Text);
+                GUI.Label(new Rect((w * 0.5f) - 700 + 60 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 - 4, 700, 200), Text);
+                GUI.Label(new Rect((w * 0.5f) - 700 + 60 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 8 + 4, 700, 200), Text);
 
                 GUI.color = Color.Lerp(Color.white * 0.8f, Color.white, Mathf.PingPong(Time.time * 2.5f, 1.0f));
                 GUI.color = Color.Lerp(Color.white, Color.HSVToRGB(Mathf.Repeat(Time.time * 0.3f, 1.0f), 1.0f, 1.0f), 0.5f);
 
-                GUI.Label(new Rect((w * 0.5f) - 700 + 60, (h * 0.5f) - 75 - 91 - 16 + offsety - 8, 700, 300), dt);
+                GUI.Label(new Rect((w * 0.5f) - 700 + 60, (h * 0.5f) - 75 - 91 - 16 + offsety - 8, 700, 300), Text);
                 GUI.skin.label.alignment = TextAnchor.UpperLeft;
             }
         }
@@ -434,16 +434,16 @@ public class UnlockManager : MonoBehaviour
             GUI.DrawTexture(new Rect((w * 0.5f) - 400 + 2, (h * 0.5f) - 200, 400, 292 + textHeight), FadeTex, ScaleMode.ScaleAndCrop);
             GUI.skin.label.fontSize = 60;
             GUI.skin.label.alignment = TextAnchor.UpperCenter;
-            string dt = "New Item\nUnlocked!";
+            string Text = "New Item\nUnlocked!";
             GUI.color = new Color(0.10f, 0.10f, 0.10f, 1);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
 
             GUI.color = Color.Lerp(Color.white * 0.9f, Color.white, Mathf.PingPong(Time.time * 1.0f, 1.0f));
 
-            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), Text);
             GUI.skin.label.alignment = TextAnchor.UpperLeft;
 
             float aspect = (float)ItemUnlock_Icon.width / ItemUnlock_Icon.height;
@@ -530,16 +530,16 @@ public class UnlockManager : MonoBehaviour
             int offsety = -10;
             GUI.skin.label.fontSize = 60;
             GUI.skin.label.alignment = TextAnchor.UpperCenter;
-            string dt = "Character\nUnlocked!";
+            string Text = "Character\nUnlocked!";
             GUI.color = new Color(0.10f, 0.10f, 0.10f, 1);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
 
             GUI.color = Color.Lerp(Color.white * 0.9f, Color.white, Mathf.PingPong(Time.time * 1.0f, 1.0f));
 
-            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), Text);
             GUI.skin.label.alignment = TextAnchor.UpperLeft;
             GUI.color = Color.HSVToRGB(Mathf.Repeat(Time.time * 0.2f, 1.0f), 1.0f, 1.0f);
 
@@ -572,26 +572,26 @@ public class UnlockManager : MonoBehaviour
             int offsety = -10;
             GUI.skin.label.fontSize = 60;
             GUI.skin.label.alignment = TextAnchor.UpperCenter;
-            string dt = TextUnlock_Title + "\nUnlocked!";
+            string Text = TextUnlock_Title + "\nUnlocked!";
             GUI.color = new Color(0.10f, 0.10f, 0.10f, 1);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
 
             GUI.color = Color.Lerp(Color.white * 0.9f, Color.white, Mathf.PingPong(Time.time * 1.0f, 1.0f));
 
-            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), Text);
             offsety += 73;
             GUI.skin.label.fontSize = 55;
-            dt = TextUnlock_Name;
+            Text = TextUnlock_Name;
             GUI.color = new Color(0.10f, 0.10f, 0.10f, 1);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), dt);
-            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 + 4, (h * 0.5f) - 75 - 91 - 16 + offsety - 4, 400, 100), Text);
+            GUI.Label(new Rect((w * 0.5f) - 400 - 4, (h * 0.5f) - 75 - 91 - 16 + offsety + 4, 400, 100), Text);
             GUI.color = Color.Lerp(Color.HSVToRGB(Mathf.Repeat(Time.time * 0.2f, 1.0f), 1.0f, 1.0f), Color.white, 0.7f);
-            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), dt);
+            GUI.Label(new Rect((w * 0.5f) - 400, (h * 0.5f) - 75 - 91 - 16 + offsety, 400, 100), Text);
             GUI.skin.label.alignment = TextAnchor.UpperLeft;
         }
 
