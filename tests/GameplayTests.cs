@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class JobTests : GameTest
+public class GameplayTests : GameTest
 {
 	LevelSettings Room;
 
